@@ -45,8 +45,8 @@ namespace HopIn
 
             // Sound off is volume 0 rather than a disabled source, so the Play methods still run
             // but are silent.
-            if (PlayerPrefsX.GetBool(gameManager.strIsSoundOn)) { playerAudio.volume = 1; }
-            else { playerAudio.volume = 0; }
+            if (PlayerPrefsX.GetBool(gameManager.strIsSoundOn)) { playerAudio.volume = 1; mainCameraAudio.volume = 1; }
+            else { playerAudio.volume = 0; mainCameraAudio.volume = 0; }
 
         }
 

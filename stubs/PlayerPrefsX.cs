@@ -1,0 +1,8 @@
+// Stand-in for PlayerPrefsX, a community Unity script: bools kept in PlayerPrefs as 1 or 0.
+using UnityEngine;
+
+public static class PlayerPrefsX
+{
+    public static bool GetBool(string name) => PlayerPrefs.GetInt(name) == 1;
+    public static void SetBool(string name, bool value) => PlayerPrefs.SetInt(name, value ? 1 : 0);
+}
