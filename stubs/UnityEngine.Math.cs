@@ -121,7 +121,7 @@ namespace UnityEngine
         private static readonly System.Random random = new System.Random();
 
         /// <summary>From min to max, max left out.</summary>
-        public static int Range(int min, int max) => min < max ? random.Next(min, max) : min;
+        public static int Range(int min, int max) => random.Next(min, max);
 
         public static Vector3 insideUnitSphere
         {

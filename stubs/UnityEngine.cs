@@ -157,7 +157,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public void Translate(Vector3 translation) => localPosition = localPosition + rotation * translation;

@@ -224,7 +224,8 @@ namespace Tests
             play.Run("wait 0.1");
             Assert.Equal("Bird", Play.Player.name);
             Assert.False(Play.Manager.IsGameOver);
-            Assert.Contains("sound Hop at volume 1", play.Run("space"));
+            play.Run("click Sound");
+            Assert.Equal(0f, Play.Player.GetComponent<AudioSource>().volume);
 
             play.Run("hit Line", "click VideoAd");
             Assert.True(PlayerPrefsX.GetBool(Play.Manager.strIsEarned + "MovedEye"));
