@@ -14,8 +14,8 @@ namespace Example
 {
     public class Game
     {
-        public const float FrameTime = 1f / 60f;
-        public static readonly string[] CharacterNames = { "Ball", "Bird", "MovedEye" };
+        private const float FrameTime = 1f / 60f;
+        private static readonly string[] CharacterNames = { "Ball", "Bird", "MovedEye" };
 
         private readonly Transform mainCamera;
         private readonly Transform charactersContainer;
