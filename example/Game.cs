@@ -175,9 +175,15 @@ namespace Example
             else if (command == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
                 for (int i = 0; i < Math.Round(seconds / FrameTime); i++) Engine.Frame(FrameTime);
             else if ((command == "enter" || command == "hit") && words.Length >= 2)
+            {
                 Contact(command == "enter", words[1], words.Length > 2 && int.TryParse(words[2], out int n) ? n : 1);
+                Engine.Frame(FrameTime);
+            }
             else if (command == "click" && words.Length >= 2)
+            {
                 Click(words[1], words.Length > 2 ? words[2] : null);
+                Engine.Frame(FrameTime);
+            }
             else
             {
                 Console.WriteLine("unknown command: " + line);
@@ -194,18 +200,17 @@ namespace Example
         {
             GameObject target = Find(name, n);
             Transform player = GameManager.instance.Player.transform;
+            Collider2D collider = target?.GetComponent<Collider2D>();
             if (target == null)
                 Console.WriteLine("no active " + name + " number " + n);
-            else if (player.GetComponent<Collider2D>().enabled != true || target.GetComponent<Collider2D>()?.enabled != true)
+            else if (player.GetComponent<Collider2D>().enabled != true || collider?.enabled != true)
                 Console.WriteLine("no contact: a collider is off");
             else
             {
                 player.position = new Vector3(target.transform.position.x, player.position.y, player.position.z);
-                Collider2D collider = target.GetComponent<Collider2D>();
                 Engine.Send(player.gameObject, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D",
                     trigger ? (object)collider : new Collision2D(collider));
             }
-            Engine.Frame(FrameTime);
         }
 
         /// <summary>A button on the screen is clicked: MenuManager's Btn method runs.</summary>
@@ -226,7 +231,6 @@ namespace Example
                     Console.WriteLine("Exception in MenuManager.Btn" + button + ": " + e.InnerException);
                 }
             }
-            Engine.Frame(FrameTime);
         }
 
         /// <summary>The texts and sprites of the active UI, the player, the camera and the circles.</summary>
