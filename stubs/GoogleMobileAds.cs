@@ -45,5 +45,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Console.WriteLine("interstitial ad shown");
         }
+
+        public void Destroy() => loaded = false;
     }
 }

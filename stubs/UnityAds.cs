@@ -1,5 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements), an ad service: a video is always ready, and
-// a shown one prints that it was shown and ends finished.
+// a shown one prints that it was shown and ends as Advertisement.result says (finished unless a
+// test sets it).
 using System;
 
 namespace UnityEngine.Advertisements
@@ -13,12 +14,15 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
+        /// <summary>How a shown video ends: finished, unless a test sets it.</summary>
+        public static ShowResult result = ShowResult.Finished;
+
         public static bool IsReady(string placementId) => true;
 
         public static void Show(string placementId, ShowOptions options)
         {
             Console.WriteLine("video ad " + placementId + " shown");
-            options.resultCallback?.Invoke(ShowResult.Finished);
+            options.resultCallback?.Invoke(result);
         }
     }
 }

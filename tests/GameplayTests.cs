@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using HopIn;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 namespace Tests
@@ -185,7 +186,14 @@ namespace Tests
         {
             var play = new Play(null, "Acorn 10");
 
-            string output = play.Run("hit Line", "click VideoAd");
+            play.Run("hit Line");
+            Advertisement.result = ShowResult.Skipped;
+            try { play.Run("click VideoAd"); }
+            finally { Advertisement.result = ShowResult.Finished; }
+            Assert.Equal(10, Play.Pref(Play.Manager.strAcorn));
+            Assert.True(MenuManager.instance.btnVideoAdd.activeSelf);
+
+            string output = play.Run("click VideoAd");
             Assert.Contains("video ad rewardedVideo shown", output);
             Assert.Equal(70, Play.Pref(Play.Manager.strAcorn));
             Assert.Contains("AcornQtyEnd \"70/100\" | AddedAcorns \"+60\"", output);
@@ -207,6 +215,7 @@ namespace Tests
             Assert.Equal("Bird", Play.Player.name);
             Assert.Equal("Bird", PlayerPrefs.GetString(Play.Manager.strSelectedCharacter));
             Assert.True(MenuManager.instance.panelEnd.activeSelf);
+            Assert.Contains("sound Hop at volume 0", play.Run("click Play", "space"));
         }
 
         [Fact]

@@ -34,6 +34,10 @@ namespace Tests
             Assert.False(Play.Find("Ball").activeSelf);
             Assert.Contains("UI: BtnSound [SoundOn] | TapToJump \"tap to jump\" | Score \"0\" | AcornQty \"12\" | BestScoreGame \"Best: 7\"\n" +
                 "player Bird at (-1.00, 1.00); camera at (0.00, 0.00)", play.Run("wait 0"));
+
+            new Play(null, "SelectedCharacter Dragon");
+            Assert.Equal("Ball", Play.Player.name);
+            Assert.Equal("Ball", PlayerPrefs.GetString(Play.Manager.strSelectedCharacter));
         }
     }
 }

@@ -105,11 +105,12 @@ namespace HopIn
         }
         /// <summary>
         /// playerAudio is cached from the old object, so call this after GameManager.Player
-        /// changes.
+        /// changes. The new source gets the saved sound setting's volume.
         /// </summary>
         public void ReloadPlayerAudio()
         {
             playerAudio = gameManager.Player.GetComponent<AudioSource>();
+            playerAudio.volume = PlayerPrefsX.GetBool(gameManager.strIsSoundOn) ? 1 : 0;
         }
     }
 }

@@ -114,7 +114,9 @@ namespace HopIn
         public void SetCharacter(string name)
         {
             // Substring match: the first character whose name contains name wins. If none match,
-            // Player becomes null.
+            // initCharactor is set instead.
+            if (CharacterSelect(name) == null)
+                name = initCharactor;
             gameManager.Player = CharacterSelect(name);
 
             for (int i = 0; i < characters.Count; i++)

@@ -181,8 +181,11 @@ namespace HopIn
                 Cuttlefish.Advertisements.Ads.ShowRewardedVideoAds(
                     new ShowOptions { resultCallback = result =>
                     {
-                        PlayerPrefs.SetInt(gameManager.strAcorn,PlayerPrefs.GetInt(gameManager.strAcorn) + instance.AccornsToAdd);
-                        instance.AfterVideoAd();
+                        if (result == ShowResult.Finished)
+                        {
+                            PlayerPrefs.SetInt(gameManager.strAcorn,PlayerPrefs.GetInt(gameManager.strAcorn) + instance.AccornsToAdd);
+                            instance.AfterVideoAd();
+                        }
                     }});
             }
         }
@@ -300,7 +303,7 @@ namespace HopIn
 
             //reset textes
             txtBestScoreEnd.text = "Best: " + PlayerPrefs.GetInt(gameManager.strBestScore);
-            txtAcornQtyEnd.text = PlayerPrefs.GetInt(gameManager.strAcorn) + "/" + 100;
+            txtAcornQtyEnd.text = PlayerPrefs.GetInt(gameManager.strAcorn) + "/" + priceForOneCharacter;
 
             var randIndex = UnityEngine.Random.Range(1, 4);
 
@@ -354,7 +357,7 @@ namespace HopIn
                     btnNewCharacter.SetActive(true);
                     imgNewCharacter.sprite = characterSprites[i];
 
-                    PlayerPrefs.SetInt(gameManager.strAcorn, PlayerPrefs.GetInt(gameManager.strAcorn) - 100);
+                    PlayerPrefs.SetInt(gameManager.strAcorn, PlayerPrefs.GetInt(gameManager.strAcorn) - priceForOneCharacter);
                     btnVideoAdd.SetActive(false);
                 }
             }

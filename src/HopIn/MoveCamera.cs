@@ -17,7 +17,10 @@ namespace HopIn
             gameManager = GameManager.instance;
 
             if (gameManager.Player == null)
+            {
                 GetComponent<MoveCamera>().enabled = false;
+                return;
+            }
 
             orgPos = this.transform.position;
 

@@ -61,13 +61,14 @@ namespace Cuttlefish.Advertisements
             }
         }
         /// <summary>
-        /// Builds a fresh InterstitialAd only when the current one is not loaded, so calling it
-        /// repeatedly does not restart a load that has already succeeded.
+        /// Builds a fresh InterstitialAd, after destroying the old one, only when the current one is
+        /// not loaded, so calling it repeatedly does not restart a load that has already succeeded.
         /// </summary>
         public void CheckInterstitialIsLoad()
         {
             if (!interstitial.IsLoaded())
             {
+                interstitial.Destroy();
                 InterstitialRequest();
             }
 
