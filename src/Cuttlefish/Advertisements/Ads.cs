@@ -81,11 +81,11 @@ namespace Cuttlefish.Advertisements
 
         }
 
-        static string videoZoom = "rewardedVideo";              
+        static string videoPlacement = "rewardedVideo";              
 
         public static bool IsVideoAdsReady() 
         {
-            return Advertisement.IsReady(videoZoom);
+            return Advertisement.IsReady(videoPlacement);
         }
 
          /// <summary>
@@ -94,9 +94,9 @@ namespace Cuttlefish.Advertisements
          /// </summary>
          public static void ShowRewardedVideoAds(ShowOptions options)
          {
-		     if (Advertisement.IsReady(videoZoom))
+		     if (Advertisement.IsReady(videoPlacement))
 		     {
-                 Advertisement.Show(videoZoom, options);
+                 Advertisement.Show(videoPlacement, options);
 		     }
          }
     }
