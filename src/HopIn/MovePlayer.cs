@@ -139,9 +139,9 @@ namespace HopIn
 
             rigidPlayer.velocity = new Vector2(velocityX, velocityY);
 
-            float newRotationSpeed = transform.eulerAngles.z - 34f;
+            float newRotationZ = transform.eulerAngles.z - 34f;
 
-            targetRotation = Quaternion.Euler(0f, 0f, newRotationSpeed);
+            targetRotation = Quaternion.Euler(0f, 0f, newRotationZ);
 
             if (OnHop != null)
                 OnHop();
