@@ -37,7 +37,7 @@ namespace HopIn
                     {
                         // The clone gets a suffix added to its name. The name is kept here and
                         // restored below so the later Contains(name) lookups still match.
-                        string initName = string.Empty + obj[j].name;
+                        string initName = obj[j].name;
 
                         // Each character is spawned one unit left of the camera, at y 1 and z
                         // -0.43.
@@ -48,7 +48,7 @@ namespace HopIn
 
                         obj[j].transform.parent = charactersContainer.transform;
 
-                        obj[j].name = string.Empty + initName;
+                        obj[j].name = initName;
 
                         characters.Add(obj[j]);
                     }

@@ -73,7 +73,7 @@ namespace HopIn
                  Transform first = lastFirst[0];
                  var difference = Mathf.Abs(gameManager.Player.transform.position.x - first.position.x);
 
-                 if (difference > xOffset * 1f)
+                 if (difference > xOffset)
                  {
                     Transform last = lastFirst[1];
                     first.position = new Vector3(last.position.x + xOffset, first.position.y, first.position.z);
