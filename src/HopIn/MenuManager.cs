@@ -93,7 +93,7 @@ namespace HopIn
             characterCtrl = GetComponent<CharactersCtrl>();
             foreach (RectTransform child in panelCharacters.GetComponent<RectTransform>().transform)
             {
-                if ((child.name).Contains("Char"))
+                if (child.name.Contains("Char"))
                     chidPanelChar.Add(child.gameObject);
             }
             foreach(RectTransform child in btnNewCharacter.GetComponent<RectTransform>().transform)
@@ -178,7 +178,7 @@ namespace HopIn
         {
             if(ads.enabled)
             {
-                Cuttlefish.Advertisements.Ads.ShowRewardedVideoAds(
+                Ads.ShowRewardedVideoAds(
                     new ShowOptions { resultCallback = result =>
                     {
                         if (result == ShowResult.Finished)
@@ -269,7 +269,7 @@ namespace HopIn
                 StartCoroutine(WaitAndShowNewRecord(0.4f));
             }
 
-            if ((obj.name).Contains("Acorn"))
+            if (obj.name.Contains("Acorn"))
             {
                 PlayerPrefs.SetInt(gameManager.strAcorn, PlayerPrefs.GetInt(gameManager.strAcorn) + 1);
                 txtAcornQty.text = string.Empty + PlayerPrefs.GetInt(gameManager.strAcorn);
@@ -305,12 +305,12 @@ namespace HopIn
             txtBestScoreEnd.text = "Best: " + PlayerPrefs.GetInt(gameManager.strBestScore);
             txtAcornQtyEnd.text = PlayerPrefs.GetInt(gameManager.strAcorn) + "/" + priceForOneCharacter;
 
-            var randIndex = UnityEngine.Random.Range(1, 4);
+            var randIndex = Random.Range(1, 4);
 
             if (Ads.IsVideoAdsReady())
             {
                 btnVideoAdd.SetActive(true);
-                int index = UnityEngine.Random.Range(0, acornsAfterVideoAd.Count - 1);
+                int index = Random.Range(0, acornsAfterVideoAd.Count - 1);
 
                 AccornsToAdd = acornsAfterVideoAd[index];
 
